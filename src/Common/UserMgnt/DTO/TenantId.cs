@@ -1,0 +1,7 @@
+namespace LandeRen.Foundation.Common.UserMgnt.DTO
+{
+    public class TenantId
+    {
+        public string Value { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace LandeRen.Foundation.Configuration
+{
+    public class ConfigurationModelRoot : IConfigurationModelRoot
+    {
+        public List<ConfigurationModel> configurations { get; set; }
+    }
+}
