@@ -2,6 +2,7 @@
 // filters it for getconfig and serves agent activation policies read from a JSON file at start.
 using System.Text.Json;
 using LandeRen.Foundation.Configuration;
+using Microsoft.AspNetCore.Mvc;
 
 public static class ConfigService
 {
@@ -19,16 +20,16 @@ public static class ConfigService
             : JsonSerializer.Deserialize<List<AgentActivationPolicy>>(File.ReadAllText(policiesFile));
         var fields = typeof(ConfigurationModel).GetProperties();
 
-        app.MapPost("/svc-fnd-config/services/config/saveconfig", (ConfigurationModelRoot root, HttpRequest request) =>
+        app.MapPost("/svc-fnd-config/services/config/saveconfig", (ConfigurationModelRoot root, [FromHeader(Name = "TenantId")] string tenant) =>
         {
-            stored.AddRange(root.configurations.Select(entry => ((string)request.Headers["TenantId"], entry)));
+            stored.AddRange(root.configurations.Select(entry => (tenant, entry)));
             return root.configurations;
         });
-        app.MapPost("/svc-fnd-config/services/config/updateconfig", (ConfigurationModelRoot root, HttpRequest request) =>
+        app.MapPost("/svc-fnd-config/services/config/updateconfig", (ConfigurationModelRoot root, [FromHeader(Name = "TenantId")] string tenant) =>
         {
             foreach (var change in root.configurations)
             {
-                var matches = stored.Where(s => s.Tenant == request.Headers["TenantId"] && Key(s.Entry) == Key(change)).ToList();
+                var matches = stored.Where(s => s.Tenant == tenant && Key(s.Entry) == Key(change)).ToList();
                 if (matches.Count == 0)
                 {
                     return Results.NotFound($"{change.configName} is not stored");
@@ -37,8 +38,8 @@ public static class ConfigService
             }
             return Results.Ok();
         });
-        app.MapPost("/svc-fnd-config/services/config/getconfig", (ConfigurationModel query, HttpRequest request) =>
-            stored.Where(s => s.Tenant == request.Headers["TenantId"]
+        app.MapPost("/svc-fnd-config/services/config/getconfig", (ConfigurationModel query, [FromHeader(Name = "TenantId")] string tenant) =>
+            stored.Where(s => s.Tenant == tenant
                 && fields.All(field => field.GetValue(query) == null || Equals(field.GetValue(query), field.GetValue(s.Entry))))
                 .Select(s => s.Entry));
         app.MapGet("/svc-fnd-config/services/agents/activations/policies", (string tenantId) =>
