@@ -105,15 +105,18 @@ namespace LandeRen.Foundation.Configuration
 
             string url = HttpClientCoreUtility.CreateEndpoint(ConfigBaseUrl, ServiceEndPoints.CONFIG_SERVICE_URL, "getconfig", null);
             Tuple<bool, HttpStatusCode, string, HttpClientException> response = HttpClientCoreUtility.DoPost(requestContext, ConfigurationServiceType.CONFIG_SERVICE, url, configTenantModel, null);
-            // The body is deserialized before the status is checked, so an error body that is not
-            // a JSON list makes this throw before the HTTP exception below.
-            var configTenantModelFinalList = JsonConvert.DeserializeObject<List<ConfigurationModel>>(response.Item3);
+            // Only an answer without a transport exception is read; a failure throws that exception below.
+            var configTenantModelFinalList = response.Item4 == null ? JsonConvert.DeserializeObject<List<ConfigurationModel>>(response.Item3) : null;
 
             // The subdomain query runs only when at least one tenant came back; otherwise the
             // result is null, or the transport exception is thrown.
             if (configTenantModelFinalList != null && configTenantModelFinalList.Count > 0)
             {
                 Tuple<bool, HttpStatusCode, string, HttpClientException> response2 = HttpClientCoreUtility.DoPost(requestContext, ConfigurationServiceType.CONFIG_SERVICE, url, configSubDomainModel, null);
+                if (response2.Item4 != null)
+                {
+                    throw response2.Item4.ToHttpResponseException();
+                }
 
                 var subDomainModelFinalList = JsonConvert.DeserializeObject<List<ConfigurationModel>>(response2.Item3);
                 tenantModels = new List<TenantModel>();
@@ -124,7 +127,7 @@ namespace LandeRen.Foundation.Configuration
                     {
                         TenantID = tenantModel.configSubCategory,
                         TenantName = tenantModel.configValue,
-                        SubDomainName = subDomainModelFinalList.Where(subDomainModel =>
+                        SubDomainName = subDomainModelFinalList?.Where(subDomainModel =>
                         {
                             if(String.Equals(subDomainModel.configSubCategory.Trim(), tenantModel.configSubCategory.Trim(), StringComparison.OrdinalIgnoreCase))
                             {

@@ -107,9 +107,20 @@ namespace LandeRen.Foundation.Tests
         }
 
         [Fact]
-        public void GetTenantsWithoutTenantsReturnsNull()
+        public void GetTenantsWithoutTenantsReturnsNullAndWithoutAnAnswerThrows()
         {
             Assert.Null(ConfigClient.GetTenants(Tenant("no-tenants"), TenantQuery, SubDomainQuery));
+            string baseUrl = ConfigClient.ConfigBaseUrl;
+            ConfigClient.ConfigBaseUrl = "http://127.0.0.1:1";
+            try
+            {
+                var exception = Assert.Throws<HttpResponseException>(() => ConfigClient.GetTenants(Tenant("no-tenants"), TenantQuery, SubDomainQuery));
+                Assert.Equal(HttpStatusCode.ServiceUnavailable, exception.StatusCode);
+            }
+            finally
+            {
+                ConfigClient.ConfigBaseUrl = baseUrl;
+            }
         }
     }
 }
