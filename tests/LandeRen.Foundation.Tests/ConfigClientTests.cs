@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Net;
 using LandeRen.Foundation.Common;
@@ -27,6 +28,23 @@ namespace LandeRen.Foundation.Tests
         private static bool Save(string tenant, params ConfigurationModel[] entries) => ConfigClient.SaveConfiguration(Tenant(tenant), Root(entries));
 
         private static IPropertySource Source(string tenant) => new NoCachingConfigServicePropertySource("billing", "limits", "invoices", tenant);
+
+        /// <summary>
+        /// Runs the call with ConfigClient pointed at a closed port, then points it back at the stand-in.
+        /// </summary>
+        private static void WithoutAnAnswer(Action call)
+        {
+            string baseUrl = ConfigClient.ConfigBaseUrl;
+            ConfigClient.ConfigBaseUrl = "http://127.0.0.1:1";
+            try
+            {
+                call();
+            }
+            finally
+            {
+                ConfigClient.ConfigBaseUrl = baseUrl;
+            }
+        }
 
         [Fact]
         public void SaveConfigurationStoresTheEntriesUnderTheTenant()
@@ -86,17 +104,11 @@ namespace LandeRen.Foundation.Tests
                 Assert.False(Source("failing").TryGetProperty(name, out string value));
                 Assert.Null(value);
             }
-            string baseUrl = ConfigClient.ConfigBaseUrl;
-            ConfigClient.ConfigBaseUrl = "http://127.0.0.1:1";
-            try
+            WithoutAnAnswer(() =>
             {
                 Assert.False(Source("failing").TryGetProperty("maxLines", out string value));
                 Assert.Null(value);
-            }
-            finally
-            {
-                ConfigClient.ConfigBaseUrl = baseUrl;
-            }
+            });
         }
 
         [Fact]
@@ -110,17 +122,11 @@ namespace LandeRen.Foundation.Tests
         public void GetTenantsWithoutTenantsReturnsNullAndWithoutAnAnswerThrows()
         {
             Assert.Null(ConfigClient.GetTenants(Tenant("no-tenants"), TenantQuery, SubDomainQuery));
-            string baseUrl = ConfigClient.ConfigBaseUrl;
-            ConfigClient.ConfigBaseUrl = "http://127.0.0.1:1";
-            try
+            WithoutAnAnswer(() =>
             {
                 var exception = Assert.Throws<HttpResponseException>(() => ConfigClient.GetTenants(Tenant("no-tenants"), TenantQuery, SubDomainQuery));
                 Assert.Equal(HttpStatusCode.ServiceUnavailable, exception.StatusCode);
-            }
-            finally
-            {
-                ConfigClient.ConfigBaseUrl = baseUrl;
-            }
+            });
         }
     }
 }
