@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using LandeRen.Foundation.Configuration;
 using LandeRen.Foundation.Common;
-using LandeRen.Foundation.Common.Configuration.Client;
 
 namespace LandeRen.Foundation.Common.Configuration.Client
 {
@@ -37,7 +36,7 @@ namespace LandeRen.Foundation.Common.Configuration.Client
             
             // Each call builds a fresh query and hits the service, so a value changed on the
             // server is seen on the next read.
-            Foundation.Configuration.ConfigurationModel configurationModel = new Foundation.Configuration.ConfigurationModel();
+            ConfigurationModel configurationModel = new ConfigurationModel();
             configurationModel.applicationId = applicationID;
             configurationModel.configSubCategory = subcategory;
             configurationModel.configName = propertyName;
@@ -46,10 +45,10 @@ namespace LandeRen.Foundation.Common.Configuration.Client
             // callers.
             configurationModel.status = "APPROVED";
 
-            List<Foundation.Configuration.IConfigurationModel> configurationModelsRetrieved;
+            List<IConfigurationModel> configurationModelsRetrieved;
             try
             {
-                configurationModelsRetrieved = Foundation.Configuration.ConfigClient.GetConfiguration(requestContext, configurationModel);
+                configurationModelsRetrieved = ConfigClient.GetConfiguration(requestContext, configurationModel);
             }
             catch (Exception)
             {
