@@ -7,9 +7,7 @@ using System.Linq;
 using System.Net;
 using Newtonsoft.Json;
 using LandeRen.Foundation.Configuration.Http.Common;
-using System.Runtime.CompilerServices;
 using LandeRen.Foundation.Common.UserMgnt.DTO;
-using LandeRen.Foundation.Configuration;
 
 namespace LandeRen.Foundation.Configuration
 {
